@@ -1,0 +1,128 @@
+// The example's console: plays the game from standard input and prints what a player would see.
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+
+public static class Program {
+	static List<string> s_Sounds = new List<string>();
+
+	public static void Main() {
+		AudioSource.played = x => s_Sounds.Add(x.name);
+		Scenes.Register();
+		Engine.LoadScene(0);
+		Console.WriteLine("Commands: keys joined by '+' and frames to hold them (right 30, shift+left 10, space, enter, up, down, t, c, a, s, w, f5, alt), or wait N.");
+		string line;
+		while ((line = Console.ReadLine()) != null) {
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#")) {
+				continue;
+			}
+			Console.WriteLine("> " + line);
+			Run(line);
+			Console.Write(Screen());
+		}
+	}
+
+	/// <summary>Holds the keys of one command for its frames, then lets go.</summary>
+	public static void Run(string command) {
+		string[] parts = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		int frames = parts.Length > 1 ? int.Parse(parts[1]) : 1;
+		List<KeyCode> keys = new List<KeyCode>();
+		if (parts[0] != "wait") {
+			foreach (string key in parts[0].Split('+')) {
+				keys.Add(Key(key));
+			}
+		}
+		Input.Hold(keys.ToArray());
+		Engine.Step(frames);
+		Input.Hold();
+	}
+
+	static KeyCode Key(string name) {
+		switch (name.ToLowerInvariant()) {
+			case "left": return KeyCode.LeftArrow;
+			case "right": return KeyCode.RightArrow;
+			case "up": return KeyCode.UpArrow;
+			case "down": return KeyCode.DownArrow;
+			case "shift": return KeyCode.LeftShift;
+			case "alt": return KeyCode.LeftAlt;
+			case "enter": return KeyCode.Return;
+		}
+		return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+	}
+
+	/// <summary>The visible texts (text drawn transparent left out), GUI labels, sounds since the last
+	/// command, the room and the player's position.</summary>
+	public static string Screen() {
+		List<string> lines = new List<string>();
+		foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>()) {
+			string shown = Shown(text);
+			if (shown.Length > 0) {
+				lines.Add("  | " + (Focused(text) ? "> " : "") + shown);
+			}
+		}
+		Game game = Game.Instance;
+		if (game && game.m_Message.isVisible && game.m_Message.m_Portrait.gameObject.activeSelf) {
+			foreach (AnimatedSprite portrait in game.m_Message.m_TalkingPortraits) {
+				if (portrait.gameObject.activeSelf) {
+					lines.Add("  | (portrait " + portrait.name + ")");
+				}
+			}
+		}
+		if (game && game.m_Effects.m_TravelFade.gameObject.activeSelf && game.m_Effects.m_TravelFade.color.a > 0.5f) {
+			lines.Add("  (the screen is dark)");
+		}
+		foreach (string label in Engine.guiLabels) {
+			lines.Add("  GUI: " + label);
+		}
+		if (s_Sounds.Count > 0) {
+			List<string> heard = new List<string>();
+			for (int i = 0, n = 1; i < s_Sounds.Count; i += n) {
+				for (n = 1; i + n < s_Sounds.Count && s_Sounds[i + n] == s_Sounds[i]; n++) { }
+				heard.Add(n > 1 ? s_Sounds[i] + " x" + n : s_Sounds[i]);
+			}
+			lines.Add("  sounds: " + string.Join(", ", heard));
+			s_Sounds.Clear();
+		}
+		string where = "  scene " + SceneManager.GetActiveScene().name;
+		if (RoomList.Instance && RoomList.currentRoom) {
+			where += ", room " + RoomList.currentRoom.name;
+		}
+		if (game && game.m_Player.gameObject.activeInHierarchy) {
+			where += ", player at " + (Vector2)game.m_Player.transform.position;
+		}
+		lines.Add(where);
+		return string.Join("\n", lines) + "\n";
+	}
+
+	public static string Shown(Text text) {
+		if (!text.enabled || text.color.a <= 0 || Hidden(text.transform)) {
+			return string.Empty;
+		}
+		string shown = Regex.Replace(text.text, "<color=#[0-9a-fA-F]{6}00>.*?</color>", string.Empty, RegexOptions.Singleline);
+		shown = Regex.Replace(shown, "</?color[^>]*>", string.Empty);
+		return shown.Replace("\n", " / ").Trim();
+	}
+
+	/// <summary>The phone's text is off screen while the phone is put away.</summary>
+	static bool Hidden(Transform t) {
+		for (; t != null; t = t.parent) {
+			UITask task = t.GetComponent<UITask>();
+			if (task != null && !task.visible) {
+				return true;
+			}
+		}
+		return false;
+	}
+
+	/// <summary>An option next to the active "Focus" marker.</summary>
+	static bool Focused(Text text) {
+		Transform parent = text.transform.parent;
+		Transform focus = parent == null ? null : parent.Find("Focus");
+		return focus != null && focus.gameObject.activeInHierarchy && focus != text.transform
+			&& Vector2.Distance(((RectTransform)focus).anchoredPosition, text.rectTransform.anchoredPosition) < 0.5f;
+	}
+}
