@@ -9,8 +9,11 @@ using UnityEngine.SceneManagement;
 public static class Program {
 	static List<string> s_Sounds = new List<string>();
 
-	public static void Main() {
+	static Program() {
 		AudioSource.played = x => s_Sounds.Add(x.name);
+	}
+
+	public static void Main() {
 		Scenes.Register();
 		Engine.LoadScene(0);
 		Console.WriteLine("Commands: keys joined by '+' and frames to hold them (right 30, shift+left 10, space, enter, up, down, t, c, a, s, w, f5, alt), or wait N.");

@@ -1,0 +1,89 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class StartTests {
+	[Fact]
+	public void TitleTypesItsLinesWithAPauseAndEnterLoadsTown() {
+		Play.Start(0);
+		Play.Keys("wait 60");
+		string typing = Play.Keys("wait 20");
+		Assert.Contains("[   A SMAL   ]", typing);
+		Assert.Contains("sounds: Letter x", typing);
+		// "Somewhere,|" holds at the bar for 20 letters' time.
+		Assert.Contains("[   SOMEWHERE,   ]", Play.Keys("wait 345"));
+		Assert.Contains("[   SOMEWHERE,   ]", Play.Keys("wait 40"));
+		Assert.Contains("[   SOMEWHERE, A PHONE BUZZES.   ]", Play.Keys("wait 300"));
+
+		Play.Keys("enter");
+		Play.Keys("wait 140");
+		Assert.Equal("Title", SceneManager.GetActiveScene().name);
+		Assert.Contains("scene Town, room Street", Play.Keys("wait 20"));
+	}
+
+	[Fact]
+	public void ArrowsWalkTheWallBlocksAndShiftTriplesTheSpeed() {
+		Play.Start();
+		Play.Keys("right 20");
+		Assert.Equal(30, PlayerAt().x, 2);
+
+		Play.Keys("shift+left 10");
+		Assert.Equal(-15, PlayerAt().x, 2);
+
+		Play.Keys("left 100");
+		Assert.InRange(PlayerAt().x, -90, -85);
+	}
+
+	[Fact]
+	public void SpaceAtTheSignShowsItsTextAndSpaceClosesIt() {
+		Play.Start();
+		Play.Keys("right 35");
+		Play.Keys("space");
+		string shown = Play.Keys("wait 60");
+		Assert.Contains("| Corner Shop, open all night.", shown);
+		Assert.Contains("| Sign", shown);
+
+		Play.Keys("space");
+		Assert.DoesNotContain("Corner Shop", Play.Keys("wait 3"));
+		Assert.False(Game.Instance.m_Message.isVisible);
+	}
+
+	[Fact]
+	public void ADoorFadesToTheShopAndFiresItsEnterTrigger() {
+		Play.Start();
+		Play.Keys("right 130");
+		Assert.True(Game.Instance.m_Effects.isFading);
+		Assert.Contains("(the screen is dark)", Play.Keys("wait 20"));
+
+		Assert.Contains("room Shop, player at (2000.00, 0.00)", Play.Keys("wait 30"));
+		Assert.Contains("? TRIGGER enter_Town_Shop", Play.Log.ToString());
+	}
+
+	[Fact]
+	public void F5TogglesTheDebugLabel() {
+		Play.Start();
+		Assert.Contains("GUI: DEBUG MODE", Play.Keys("f5"));
+		Assert.DoesNotContain("DEBUG MODE", Play.Keys("f5"));
+	}
+
+	[Fact]
+	public void CreditsReturnToTheTitleAndTheNextTownHasAFreshGame() {
+		Play.Start();
+		Game first = Game.Instance;
+		SceneManager.LoadScene("Credits");
+		Assert.Contains("THANK YOU FOR PLAYING", Play.Keys("wait 1"));
+
+		Play.Keys("enter");
+		Assert.Equal("Title", SceneManager.GetActiveScene().name);
+		Assert.True(first == null);
+
+		SceneManager.LoadScene(1);
+		Play.Keys("wait 1");
+		Assert.True(Game.Instance != null && Game.Instance != first);
+		Assert.Single(Object.FindObjectsOfType<Game>());
+	}
+
+	static Vector3 PlayerAt() {
+		return Play.PlayerAt;
+	}
+}
