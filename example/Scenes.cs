@@ -162,6 +162,7 @@ public static partial class Scenes {
 		game.m_Hints = UI("Hints", canvas.transform).AddComponent<Hints>();
 		Label("phone", game.m_Hints.transform, "Hint: press T to look at your phone", 0, 60, false);
 		Label("shop", game.m_Hints.transform, "Hint: the shop is to the right", 0, 60, false);
+		Label("counter", game.m_Hints.transform, "Hint: pay at the counter", 0, 60, false);
 
 		game.m_Cutscene = Make("Cutscene", root.transform).AddComponent<Cutscene>();
 		game.m_Cutscene.m_SoundPunch = Sound("Punch", game.m_Cutscene.transform);

@@ -95,7 +95,7 @@ public class Cutscene : MonoBehaviour
 
     public void fadeOut()
     {
-        Debug.Log("FADE IN!");
+        Debug.Log("FADE OUT!");
         Game.Instance.m_Effects.FadeToBlack(null, 0.5f);
     }
 

@@ -220,10 +220,10 @@ namespace UnityEngine {
 		public int childCount { get { return m_Children.Count; } }
 		public Transform GetChild(int index) { return m_Children[index]; }
 
-		/// <summary>A child by name, or by a path such as "a/b".</summary>
+		/// <summary>A child by name, or by a path such as "a/b"; an empty path is this transform.</summary>
 		public Transform Find(string path) {
 			Transform current = this;
-			foreach (string part in path.Split('/')) {
+			foreach (string part in (path ?? string.Empty).Split('/', System.StringSplitOptions.RemoveEmptyEntries)) {
 				current = current.m_Children.Find(x => x.name == part);
 				if (current == null) {
 					return null;
