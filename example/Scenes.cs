@@ -165,11 +165,11 @@ public static partial class Scenes {
 		Label("counter", game.m_Hints.transform, "Hint: pay at the counter", 0, 60, false);
 
 		game.m_Cutscene = Make("Cutscene", root.transform).AddComponent<Cutscene>();
-		game.m_Cutscene.m_SoundPunch = Sound("Punch", game.m_Cutscene.transform);
-		game.m_Cutscene.m_SoundSlam = Sound("Slam", game.m_Cutscene.transform);
-		game.m_Cutscene.m_SoundDing = Sound("Ding", game.m_Cutscene.transform);
-		game.m_Cutscene.m_SoundShock = Sound("Shock", game.m_Cutscene.transform);
-		game.m_Cutscene.m_SoundOop = Sound("Oops", game.m_Cutscene.transform);
+		game.m_Cutscene.m_SoundPunch = Sound("Punch", game.m_Cutscene.transform, 1);
+		game.m_Cutscene.m_SoundSlam = Sound("Slam", game.m_Cutscene.transform, 1);
+		game.m_Cutscene.m_SoundDing = Sound("Ding", game.m_Cutscene.transform, 1);
+		game.m_Cutscene.m_SoundShock = Sound("Shock", game.m_Cutscene.transform, 1);
+		game.m_Cutscene.m_SoundOop = Sound("Oops", game.m_Cutscene.transform, 1);
 		game.m_Cutscene.m_Quests = buildQuests(game.m_Cutscene.transform);
 
 		game.m_TaskUI = buildTaskUI(canvas.transform);

@@ -28,5 +28,29 @@ static class Play {
 		return Program.Screen();
 	}
 
+	/// <summary>Steps frames until the screen shows the text; fails after the limit.</summary>
+	public static string Until(string text, int frames = 600) {
+		for (int n = 0; n < frames; n++) {
+			string screen = Keys("wait 1");
+			if (screen.Contains(text)) {
+				return screen;
+			}
+		}
+		throw new Xunit.Sdk.XunitException("never shown: " + text + "\n" + Program.Screen());
+	}
+
+	/// <summary>Shows the rest of the message, then closes it.</summary>
+	public static void Next() {
+		Keys("space");
+		Keys("wait 1");
+		Keys("space");
+		Keys("wait 3");
+	}
+
+	/// <summary>Places the player just left of an object.</summary>
+	public static void StandBy(string name) {
+		Game.player.transform.position = GameObject.Find(name).transform.position - new Vector3(12, 0, 0);
+	}
+
 	public static Vector3 PlayerAt { get { return Game.player.transform.position; } }
 }

@@ -24,6 +24,7 @@ public class StartTests {
 	[Fact]
 	public void ArrowsWalkTheWallBlocksAndShiftTriplesTheSpeed() {
 		Play.Start();
+		Play.Keys("wait 5");
 		Play.Keys("right 20");
 		Assert.Equal(30, PlayerAt().x, 2);
 
@@ -51,7 +52,9 @@ public class StartTests {
 	[Fact]
 	public void ADoorFadesToTheShopAndFiresItsEnterTrigger() {
 		Play.Start();
-		Play.Keys("right 130");
+		Play.Keys("wait 5");
+		Game.player.transform.position = new Vector3(455, 0, 0);
+		Play.Keys("right 20");
 		Assert.True(Game.Instance.m_Effects.isFading);
 		Assert.Contains("(the screen is dark)", Play.Keys("wait 20"));
 
