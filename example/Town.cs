@@ -159,6 +159,10 @@ public static partial class Scenes {
 		Door("ShopDoor", street.transform, 480, shopEntry, true);
 		Door("ShopExit", shop.transform, -60, streetDoor, false);
 		Box(Make("Wall", street.transform, -100, 0), 10, 200, false);
+		RoomTrigger bus = Door("BusStop", street.transform, -60, null, false);
+		bus.transform.localPosition = new Vector3(-60, 50, 0);
+		bus.m_TargetScene = "Town";
+		bus.m_TargetPortalName = "StreetDoor";
 		Thing("Sign", street.transform, 60, 0, "Sign: Corner Shop, open all night.");
 
 		list.m_Rooms = new Room[] { street, shop };

@@ -61,6 +61,14 @@ public class Loading : MonoBehaviour
     }
 
     void Start() {
+        if (s_PendingAutoLoad) {
+            s_PendingAutoLoad = false;
+            SaveGame.Load();
+        }
+        if (s_PendingAutoSave) {
+            s_PendingAutoSave = false;
+            Game.Instance.m_Save.Save(TARGET_SCENE, TARGET_PORTAL);
+        }
         SceneManager.LoadScene(TARGET_SCENE);
         Game.Instance.m_Effects.FadeFromBlack(null);
     }

@@ -450,7 +450,7 @@ namespace UnityEngine {
 
 	/// <summary>Public fields and arrays, as Unity serialises them.</summary>
 	public static class JsonUtility {
-		static JsonSerializerOptions s_Options = new JsonSerializerOptions { IncludeFields = true };
+		static JsonSerializerOptions s_Options = new JsonSerializerOptions { IncludeFields = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
 		public static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), s_Options); }
 		public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, s_Options); }
