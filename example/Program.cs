@@ -78,6 +78,9 @@ public static class Program {
 		if (game && game.m_Effects.m_TravelFade.gameObject.activeSelf && game.m_Effects.m_TravelFade.color.a > 0.5f) {
 			lines.Add("  (the screen is dark)");
 		}
+		foreach (Combat combat in UnityEngine.Object.FindObjectsOfType<Combat>()) {
+			lines.Add("  " + Fight(combat));
+		}
 		foreach (string label in Engine.guiLabels) {
 			lines.Add("  GUI: " + label);
 		}
@@ -99,6 +102,25 @@ public static class Program {
 		}
 		lines.Add(where);
 		return string.Join("\n", lines) + "\n";
+	}
+
+	static readonly string[] s_Tiles = { "up", "right", "down", "left" };
+	static readonly string[] s_Rows = { "high", "middle", "low" };
+
+	/// <summary>The arena as a player sees it: the tiles' colours, where both fighters stand, the meters.</summary>
+	static string Fight(Combat combat) {
+		string tiles = string.Empty;
+		for (int i = 0; i < 4; i++) {
+			AnimatedSprite tile = combat.m_Tiles[i].m_Animation;
+			tiles += s_Tiles[i] + "=" + (tile.isPlaying ? tile.currentAnimation.m_Name : "idle") + " ";
+			if (combat.m_Bonus.gameObject.activeSelf && combat.m_Bonus.transform.position == combat.m_Tiles[i].transform.position) {
+				tiles += "(bonus " + combat.m_Bonus.kind + ") ";
+			}
+		}
+		return string.Format(System.Globalization.CultureInfo.InvariantCulture,
+			"fight: tiles {0}| you on {1} ({2}) | robber {3} ({4}) | energy {5:F0} momentum {6:F0} special {7:F0}",
+			tiles, s_Tiles[combat.m_Player.currentTile], combat.m_Player.state, s_Rows[combat.m_Enemy.currentPosition], combat.m_Enemy.state,
+			combat.energy, combat.momentum, combat.special);
 	}
 
 	public static string Shown(Text text) {

@@ -165,6 +165,6 @@ public static partial class Scenes {
 		bus.m_TargetPortalName = "StreetDoor";
 		Thing("Sign", street.transform, 60, 0, "Sign: Corner Shop, open all night.");
 
-		list.m_Rooms = new Room[] { street, shop };
+		list.m_Rooms = new Room[] { street, shop, buildFight(rooms.transform, quest) };
 	}
 }

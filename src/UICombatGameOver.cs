@@ -42,6 +42,9 @@ public class UICombatGameOver : MonoBehaviour
 
                 case (1):
                     Debug.Log("GAME TITLE");
+                    Game.Instance.gameObject.SetActive(false);
+                    Destroy(Game.Instance.gameObject);
+                    SceneManager.LoadScene(0);
 					break;
             }
         }

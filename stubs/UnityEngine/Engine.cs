@@ -332,7 +332,7 @@ namespace UnityEngine {
 				}
 				return list;
 			}
-			if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type != typeof(string) && !typeof(Delegate).IsAssignableFrom(type)) {
+			if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(object).Assembly) {
 				object copy = Activator.CreateInstance(type);
 				copyFields(value, copy, type, map);
 				return copy;
