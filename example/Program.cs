@@ -1,6 +1,7 @@
 // The example's console: plays the game from standard input and prints what a player would see.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
@@ -86,9 +87,9 @@ public static class Program {
 		}
 		if (s_Sounds.Count > 0) {
 			List<string> heard = new List<string>();
-			for (int i = 0, n = 1; i < s_Sounds.Count; i += n) {
-				for (n = 1; i + n < s_Sounds.Count && s_Sounds[i + n] == s_Sounds[i]; n++) { }
-				heard.Add(n > 1 ? s_Sounds[i] + " x" + n : s_Sounds[i]);
+			foreach (string name in s_Sounds.Distinct()) {
+				int n = s_Sounds.Count(x => x == name);
+				heard.Add(n > 1 ? name + " x" + n : name);
 			}
 			lines.Add("  sounds: " + string.Join(", ", heard));
 			s_Sounds.Clear();

@@ -155,6 +155,7 @@ public static partial class Scenes {
 		buildNeighbour(street.transform);
 		buildStreetQuests(street.transform, quest, shopBack);
 		buildShopQuests(shop.transform);
+		buildStreetLife(street.transform, shop.transform);
 
 		Door("ShopDoor", street.transform, 480, shopEntry, true);
 		Door("ShopExit", shop.transform, -60, streetDoor, false);

@@ -8,8 +8,8 @@ public class RandomAnimationOffset : MonoBehaviour
     {
         m_Animator = GetComponent<Animator>();
         if (m_Animator != null) {
-            // The random value is computed but never applied to the animator.
             float randomIndex = Random.Range(0, 1f);
+            m_Animator.Play(0, -1, randomIndex);
         }
     }
 }
