@@ -183,7 +183,6 @@ public static partial class Scenes {
 		GameObject go = Make("Player", parent);
 		Box(go, 12, 6, true);
 		Player player = go.AddComponent<Player>();
-		player.m_Depth = go.AddComponent<UpdateDepth>();
 		player.m_WalkSound = Sound("Step", go.transform, 0.1f);
 		AnimatedSprite[] outfits = new AnimatedSprite[7];
 		string[] names = { "Normal", "PJ", "Towel", "Pizza", "Party", "Drunk", "DrunkFrown" };
@@ -192,6 +191,7 @@ public static partial class Scenes {
 			outfits[i] = Frames(outfit, "idle,run,back,wait,bounce");
 			outfit.AddComponent<UpdateDepth>();
 		}
+		player.m_Depth = outfits[0].GetComponent<UpdateDepth>();
 		player.m_AnimationNormal = outfits[0];
 		player.m_AnimationPJ = outfits[1];
 		player.m_AnimationTowel = outfits[2];

@@ -165,6 +165,7 @@ public static partial class Scenes {
 		bus.m_TargetScene = "Town";
 		bus.m_TargetPortalName = "StreetDoor";
 		Thing("Sign", street.transform, 60, 0, "Sign: Corner Shop, open all night.");
+		Thing("Puddle", street.transform, -40, -40, "Tris: *Splash. Great.*").m_TriggerOnEnter = true;
 
 		list.m_Rooms = new Room[] { street, shop, buildFight(rooms.transform, quest) };
 	}

@@ -47,6 +47,37 @@ public class StartTests {
 		Play.Keys("space");
 		Assert.DoesNotContain("Corner Shop", Play.Keys("wait 3"));
 		Assert.False(Game.Instance.m_Message.isVisible);
+
+		Game.player.transform.position = new Vector3(-40, -20, 0);
+		Play.Keys("down 10");
+		Assert.Contains("| *Splash. Great.*", Play.Until("(Space)"));
+	}
+
+	[Fact]
+	public void TheSpriteFacesItsWayRunsTheShopsStepsWinAndTheCameraStaysInTheRoom() {
+		Play.Start();
+		Play.Keys("wait 5");
+		Play.Keys("left 10");
+		Assert.Equal(-1, Game.player.transform.localScale.x);
+		Assert.Equal("run", Game.player.m_AnimationNormal.currentAnimation.m_Name);
+		Play.Keys("down 20");
+		Assert.Equal(30, Game.player.m_AnimationNormal.GetComponent<UpdateDepth>().m_SpriteRenderer.sortingOrder);
+		Assert.Equal(8, Game.sceneCamera.transform.position.x, 2);
+		Play.Keys("up 2");
+		Play.Keys("wait 1");
+		Assert.Equal("back", Game.player.m_AnimationNormal.currentAnimation.m_Name);
+
+		Game.player.setDress("drunk");
+		Vector3 start = Play.PlayerAt;
+		Play.Keys("right 20");
+		Assert.Equal(start.x + 10, Play.PlayerAt.x, 2);
+
+		Transform shop = GameObject.Find("Rooms").transform.Find("Shop");
+		shop.Find("ShopIntro").gameObject.SetActive(false);
+		RoomList.Instance.LoadPortal(shop.Find("Shop"));
+		Play.Keys("wait 2");
+		Assert.Contains("sounds: ShopStep", Play.Keys("left 5"));
+		Assert.Equal(2000, Game.sceneCamera.transform.position.x, 2);
 	}
 
 	[Fact]
@@ -54,7 +85,7 @@ public class StartTests {
 		Play.Start();
 		Play.Keys("wait 5");
 		Game.player.transform.position = new Vector3(455, 0, 0);
-		Play.Keys("right 20");
+		Assert.Contains("Door", Play.Keys("right 20"));
 		Assert.True(Game.Instance.m_Effects.isFading);
 		Assert.Contains("(the screen is dark)", Play.Keys("wait 20"));
 

@@ -88,6 +88,7 @@ public class StoryTests {
 	public void TShowsTheTaskTypedOutAndCUsesThePhone() {
 		Play.Start();
 		Play.Keys("wait 5");
+		Assert.Equal("shake", Game.Instance.m_TaskUI.m_MochiCorner.currentAnimation.m_Name);
 		string typing = Play.Keys("t");
 		Assert.Contains("| B", typing);
 		Assert.Contains("| Buy milk at the corner shop", Play.Keys("wait 60"));
