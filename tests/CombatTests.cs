@@ -1,4 +1,3 @@
-using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -22,17 +21,6 @@ public class CombatTests {
 		return m_Combat;
 	}
 
-	void StepUntil(System.Func<bool> done, int frames = 600) {
-		for (int n = 0; n < frames && !done(); n++) {
-			Play.Keys("wait 1");
-		}
-		Assert.True(done());
-	}
-
-	int Count(string text) {
-		return Regex.Matches(Play.Log.ToString(), Regex.Escape(text)).Count;
-	}
-
 	[Fact]
 	public void ADodgeReachesTheChosenTile() {
 		Combat combat = EnterFight();
@@ -53,7 +41,7 @@ public class CombatTests {
 		Play.Keys("a");
 		Assert.Equal(80, combat.energy, 0);
 		int column = enemy.currentPosition;
-		StepUntil(() => Object.FindObjectsOfType<CombatProjectile>().Length == 0);
+		Play.StepUntil(() => Object.FindObjectsOfType<CombatProjectile>().Length == 0);
 		Assert.NotEqual(0, enemy.currentPosition);
 		Assert.Equal(200, enemy.m_HP);
 
@@ -61,20 +49,20 @@ public class CombatTests {
 		Play.Keys("wait 30");
 		float hp = enemy.m_HP;
 		Play.Keys("a");
-		StepUntil(() => Object.FindObjectsOfType<CombatProjectile>().Length == 0);
+		Play.StepUntil(() => Object.FindObjectsOfType<CombatProjectile>().Length == 0);
 		Assert.Equal(hp - 20, enemy.m_HP);
 	}
 
 	[Fact]
 	public void DaggersOnARedTileHurtThePlayerOncePerPain() {
 		Combat combat = EnterFight();
-		StepUntil(() => combat.m_Enemy.state == CombatEnemy.State.SIGNAL_ATTACK);
+		Play.StepUntil(() => combat.m_Enemy.state == CombatEnemy.State.SIGNAL_ATTACK);
 		int red = System.Array.FindIndex(combat.m_Tiles, x => x.m_Animation.currentAnimation.m_Name == "red");
 		if (red != combat.m_Player.currentTile) {
 			Play.Keys(s_Keys[red] + " 3");
 		}
-		StepUntil(() => combat.m_Enemy.state == CombatEnemy.State.ATTACK_WAIT || combat.m_Enemy.state == CombatEnemy.State.IDLE);
-		Assert.Equal(1, Count("PLAYER PAIN"));
+		Play.StepUntil(() => combat.m_Enemy.state == CombatEnemy.State.ATTACK_WAIT || combat.m_Enemy.state == CombatEnemy.State.IDLE);
+		Assert.Equal(1, Play.Count("PLAYER PAIN"));
 		Assert.True(combat.m_Player.hpRatio < 1);
 		Assert.Contains("| " + Mathf.RoundToInt(combat.m_Player.hpRatio * 100) + "%", Program.Screen());
 	}
@@ -82,11 +70,11 @@ public class CombatTests {
 	[Fact]
 	public void ABonusAppliesOnce() {
 		Combat combat = EnterFight();
-		StepUntil(() => combat.m_Bonus.gameObject.activeSelf);
+		Play.StepUntil(() => combat.m_Bonus.gameObject.activeSelf);
 		combat.m_Bonus.kind = CombatBonus.Kind.HAPPY;
 		int tile = System.Array.FindIndex(combat.m_Tiles, x => x.transform.position == combat.m_Bonus.transform.position);
 		Play.Keys(s_Keys[tile] + " 3");
-		StepUntil(() => combat.m_Player.currentTile == tile);
+		Play.StepUntil(() => combat.m_Player.currentTile == tile);
 		Play.Keys("wait 5");
 		Assert.False(combat.m_Bonus.gameObject.activeSelf);
 		Assert.Equal(20, combat.special);
@@ -102,15 +90,15 @@ public class CombatTests {
 		Play.Keys("w");
 		Play.Keys("wait 65");
 		Assert.Equal(140, enemy.m_HP);
-		Assert.Equal(1, Count("? TRIGGER combat_enemy_75"));
+		Assert.Equal(1, Play.Count("? TRIGGER combat_enemy_75"));
 
 		enemy.onHit(20);
 		enemy.onHit(70);
 		Assert.Equal(50, enemy.m_HP);
 		Assert.True(enemy.isFrenzy);
 		enemy.onHit(10);
-		Assert.Equal(1, Count("? TRIGGER combat_enemy_75"));
-		Assert.Equal(1, Count("? TRIGGER combat_enemy_frenzy"));
+		Assert.Equal(1, Play.Count("? TRIGGER combat_enemy_75"));
+		Assert.Equal(1, Play.Count("? TRIGGER combat_enemy_frenzy"));
 	}
 
 	[Fact]
@@ -121,7 +109,7 @@ public class CombatTests {
 			enemy.onHit(1);
 		}
 		Assert.True(enemy.isDizzy);
-		StepUntil(() => enemy.state == CombatEnemy.State.DIZZY);
+		Play.StepUntil(() => enemy.state == CombatEnemy.State.DIZZY);
 		Assert.Contains("| DIZZY!", Play.Keys("wait 1"));
 		Assert.Equal(30, combat.special);
 		enemy.onHit(10);

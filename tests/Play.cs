@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -37,6 +38,19 @@ static class Play {
 			}
 		}
 		throw new Xunit.Sdk.XunitException("never shown: " + text + "\n" + Program.Screen());
+	}
+
+	/// <summary>Steps frames until done holds; fails after the limit.</summary>
+	public static void StepUntil(System.Func<bool> done, int frames = 600) {
+		for (int n = 0; n < frames && !done(); n++) {
+			Keys("wait 1");
+		}
+		Assert.True(done());
+	}
+
+	/// <summary>How often the log holds the text.</summary>
+	public static int Count(string text) {
+		return Regex.Matches(Log.ToString(), Regex.Escape(text)).Count;
 	}
 
 	/// <summary>Shows the rest of the message, then closes it.</summary>

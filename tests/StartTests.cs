@@ -26,13 +26,13 @@ public class StartTests {
 		Play.Start();
 		Play.Keys("wait 5");
 		Play.Keys("right 20");
-		Assert.Equal(30, PlayerAt().x, 2);
+		Assert.Equal(30, Play.PlayerAt.x, 2);
 
 		Play.Keys("shift+left 10");
-		Assert.Equal(-15, PlayerAt().x, 2);
+		Assert.Equal(-15, Play.PlayerAt.x, 2);
 
 		Play.Keys("left 100");
-		Assert.InRange(PlayerAt().x, -90, -85);
+		Assert.InRange(Play.PlayerAt.x, -90, -85);
 	}
 
 	[Fact]
@@ -115,9 +115,5 @@ public class StartTests {
 		Play.Keys("wait 1");
 		Assert.True(Game.Instance != null && Game.Instance != first);
 		Assert.Single(Object.FindObjectsOfType<Game>());
-	}
-
-	static Vector3 PlayerAt() {
-		return Play.PlayerAt;
 	}
 }

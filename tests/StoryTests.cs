@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
-using System.Text.RegularExpressions;
 
 public class StoryTests {
 	static void EnterShop() {
@@ -111,7 +110,7 @@ public class StoryTests {
 		Assert.True(note.activeSelf);
 		Game.player.addKnotTriggered("use_phone");
 		Play.Keys("wait 2");
-		Assert.Single(Regex.Matches(Play.Log.ToString(), "Notice TRIGGERED"));
+		Assert.Equal(1, Play.Count("Notice TRIGGERED"));
 
 		Play.Until("(Space)");
 		Play.Next();
@@ -122,7 +121,7 @@ public class StoryTests {
 		Play.Keys("right 5");
 		Play.Keys("left 5");
 		Play.Keys("wait 30");
-		Assert.Single(Regex.Matches(Play.Log.ToString(), "TRIGGER street_corner"));
+		Assert.Equal(1, Play.Count("TRIGGER street_corner"));
 	}
 
 	[Fact]

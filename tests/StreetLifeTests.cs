@@ -26,9 +26,7 @@ public class StreetLifeTests {
 	public void ACarThatReachesTheDespawnZoneRespawnsInALaneAfterItsWait() {
 		Play.Start();
 		Car car = GameObject.Find("Car1").GetComponent<Car>();
-		for (int n = 0; n < 300 && car.transform.position.x < 600; n++) {
-			Play.Keys("wait 1");
-		}
+		Play.StepUntil(() => car.transform.position.x > 600, 300);
 		Assert.Equal(640, car.transform.position.x);
 		Assert.Equal(car.m_TopLane ? -50 : -70, car.transform.position.y);
 		Assert.Equal(car.m_TopLane ? -150 : -180, car.m_DriveSpeed);
