@@ -44,4 +44,18 @@ public class SaveTests {
 		Assert.Equal(GameObject.Find("StreetDoor").transform.position, Play.PlayerAt);
 		Assert.Contains("| The station is past the shop.", Play.Until("(Space)"));
 	}
+
+	[Fact]
+	public void ASaveOnLeavingTheTownHoldsTheStoryOfANeighbourTalkedTo() {
+		Play.Start();
+		Play.Keys("wait 30");
+		Play.StandBy("Neighbour");
+		Play.Keys("space");
+		Play.Until("(Space)");
+		GameObject.Find("BusStop").GetComponent<RoomTrigger>().Trigger();
+		Play.StepUntil(() => SaveGame.HasSave());
+
+		SaveGame.SaveData data = JsonUtility.FromJson<SaveGame.SaveData>(PlayerPrefs.GetString(SaveGame.SAVE_KEY));
+		Assert.Contains("Neighbour", data.persistenceKeys);
+	}
 }

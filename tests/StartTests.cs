@@ -54,6 +54,20 @@ public class StartTests {
 	}
 
 	[Fact]
+	public void ATextOpenedAgainTypesOutItsLetters() {
+		Play.Start();
+		Play.Keys("right 35");
+		Play.Keys("space");
+		Play.Until("(Space)");
+		Play.Keys("space");
+		Play.Keys("wait 5");
+		string reopened = Play.Keys("space");
+		Assert.DoesNotContain("(Space)", reopened);
+		Assert.DoesNotContain("Corner Shop, open all night.", reopened);
+		Assert.Contains("| Corner Shop, open all night.", Play.Until("(Space)"));
+	}
+
+	[Fact]
 	public void TheSpriteFacesItsWayRunsTheShopsStepsWinAndTheCameraStaysInTheRoom() {
 		Play.Start();
 		Play.Keys("wait 5");

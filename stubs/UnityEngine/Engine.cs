@@ -125,9 +125,11 @@ namespace UnityEngine {
 			}
 		}
 
+		/// <summary>Only the scripts active when the pass begins get it; one switched on during the pass
+		/// gets it from the next frame, as in Unity.</summary>
 		static void sendToStarted(string message) {
-			foreach (MonoBehaviour b in s_Behaviours.ToArray()) {
-				if (b.m_Started && b.isActiveAndEnabled) {
+			foreach (MonoBehaviour b in s_Behaviours.FindAll(x => x.m_Started && x.isActiveAndEnabled)) {
+				if (b.isActiveAndEnabled) {
 					SendMessage(b, message);
 				}
 			}
@@ -239,7 +241,7 @@ namespace UnityEngine {
 
 		static void forget(Component c) {
 			MonoBehaviour b = c as MonoBehaviour;
-			if (b != null) {
+			if (!ReferenceEquals(b, null)) {
 				s_Behaviours.Remove(b);
 				s_Coroutines.ForEach(x => x.m_Done |= x.m_Owner == b);
 				if (b.m_Awoken) {
@@ -438,14 +440,20 @@ namespace UnityEngine {
 		public static void Label(Rect position, string text) { Engine.s_Labels.Add(text); }
 	}
 
-	/// <summary>Kept in memory.</summary>
+	/// <summary>Kept on disk as in Unity: the file PlayerPrefs.json beside the running program, read at
+	/// start and written on each change.</summary>
 	public static class PlayerPrefs {
-		static Dictionary<string, string> s_Strings = new Dictionary<string, string>();
+		static string s_File = System.IO.Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.json");
+		static Dictionary<string, string> s_Strings = System.IO.File.Exists(s_File)
+			? JsonSerializer.Deserialize<Dictionary<string, string>>(System.IO.File.ReadAllText(s_File))
+			: new Dictionary<string, string>();
 
-		public static void SetString(string key, string value) { s_Strings[key] = value; }
+		public static void SetString(string key, string value) { s_Strings[key] = value; write(); }
 		public static string GetString(string key) { string value; return s_Strings.TryGetValue(key, out value) ? value : string.Empty; }
 		public static bool HasKey(string key) { return s_Strings.ContainsKey(key); }
-		public static void DeleteAll() { s_Strings.Clear(); }
+		public static void DeleteAll() { s_Strings.Clear(); write(); }
+
+		static void write() { System.IO.File.WriteAllText(s_File, JsonSerializer.Serialize(s_Strings)); }
 	}
 
 	/// <summary>Public fields and arrays, as Unity serialises them.</summary>
