@@ -13,7 +13,7 @@ public static partial class Scenes {
 	public static void Register() {
 		Engine.AddScene("Title", buildTitle);
 		Engine.AddScene("Town", buildTown);
-		Engine.AddScene("Loading", () => Make("Loading").AddComponent<Loading>());
+		Engine.AddScene("Loading", buildLoading);
 		Engine.AddScene("Credits", buildCredits);
 	}
 
@@ -115,6 +115,12 @@ public static partial class Scenes {
 		credits.AddComponent<Credits>();
 		Label("Thanks", credits.transform, "THANK YOU FOR PLAYING");
 		Label("Press", credits.transform, "Press Enter", 0, -40);
+	}
+
+	/// <summary>Loading holds the Game as each play scene does, so a load from the title finds one.</summary>
+	static void buildLoading() {
+		buildGame();
+		Make("Loading").AddComponent<Loading>();
 	}
 
 	//==================================================== Town

@@ -75,7 +75,11 @@ public class TitleScreen : MonoBehaviour {
             m_EnterTimer += Time.deltaTime;
             if(m_EnterTimer > 2.5f) {
                 m_EnterTimer = -1;
-                SceneManager.LoadScene(1);
+                if (SaveGame.HasSave()) {
+                    Loading.LoadFromSave();
+                } else {
+                    SceneManager.LoadScene(1);
+                }
             }
         }
     }

@@ -1,9 +1,10 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class SaveTests {
 	[Fact]
-	public void APortalToAnotherSceneSavesAndLoadFromSaveRestoresIt() {
+	public void APortalToAnotherSceneSavesAndTheTitleContinuesFromTheSave() {
 		Play.Start();
 		Play.Keys("wait 5");
 		Game.Instance.m_Persistence.setValue("coins", "2");
@@ -24,14 +25,13 @@ public class SaveTests {
 		Assert.Equal("2", data.persistenceValues[0]);
 		Assert.Contains("\"ended\":true", data.persistenceValues[2]);
 
-		Game.player.setDress("towel");
-		Game.player.taskText = "Something else";
-		Game.Instance.m_Persistence.setValue("coins", "9");
-		Game.cutscene.startQuest("MainQuest", "radio");
-		Play.Keys("wait 3");
-		RoomList.Instance.LoadPortal(GameObject.Find("Rooms").transform.Find("Shop/Shop"));
-
-		Loading.LoadFromSave();
+		// A second run: the title finds the save and continues from it.
+		string save = PlayerPrefs.GetString(SaveGame.SAVE_KEY);
+		Play.Start(0);
+		PlayerPrefs.SetString(SaveGame.SAVE_KEY, save);
+		Play.Keys("wait 780");
+		Play.Keys("enter");
+		Play.StepUntil(() => SceneManager.GetActiveScene().name == "Town");
 		Play.Keys("wait 3");
 		Assert.Equal("NightQuest", Game.cutscene.currentQuest.name);
 		Play.Keys("wait 30");
