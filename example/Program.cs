@@ -59,7 +59,7 @@ public static class Program {
 	}
 
 	/// <summary>The visible texts (text drawn transparent left out), GUI labels, sounds since the last
-	/// command, the room and the player's position.</summary>
+	/// command, the room, the player's position, the camera's x and the music with its pitch.</summary>
 	public static string Screen() {
 		List<string> lines = new List<string>();
 		foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>()) {
@@ -100,6 +100,11 @@ public static class Program {
 		}
 		if (game && game.m_Player.gameObject.activeInHierarchy) {
 			where += ", player at " + (Vector2)game.m_Player.transform.position;
+		}
+		if (game) {
+			AudioSource music = game.m_Music.m_AudioSource;
+			where += string.Format(System.Globalization.CultureInfo.InvariantCulture, ", camera x {0:F2}", game.m_MainCamera.transform.position.x);
+			where += music.clip ? string.Format(System.Globalization.CultureInfo.InvariantCulture, ", music {0} (pitch {1:F2})", music.clip.name, music.pitch) : string.Empty;
 		}
 		lines.Add(where);
 		return string.Join("\n", lines) + "\n";

@@ -141,7 +141,7 @@ public static partial class Scenes {
 		Transform streetStart = Portal("Street", street.transform, 0);
 		Transform streetDoor = Portal("StreetDoor", street.transform, 450);
 
-		Room shop = Room("Shop", rooms.transform, 2000, false, 200);
+		Room shop = Room("Shop", rooms.transform, 2000, false, 400);
 		shop.m_WalkSound = Sound("ShopStep", shop.transform, 0.1f);
 		Transform shopEntry = Portal("Shop", shop.transform, 0);
 		Transform shopBack = Make("ShopBack", shop.transform, 90, -30).transform;

@@ -42,6 +42,8 @@ public class UICombatGameOver : MonoBehaviour
 
                 case (1):
                     Debug.Log("GAME TITLE");
+                    Loading.TARGET_SCENE = string.Empty;
+                    Loading.TARGET_PORTAL = string.Empty;
                     Game.Instance.gameObject.SetActive(false);
                     Destroy(Game.Instance.gameObject);
                     SceneManager.LoadScene(0);

@@ -133,7 +133,7 @@ public class CombatTests {
 	}
 
 	[Fact]
-	public void DefeatOffersRetryIntoFightOrTheTitle() {
+	public void DefeatOffersRetryIntoFightOrTheTitleWhoseNewGameStartsOnTheStreet() {
 		Combat combat = EnterFight();
 		combat.m_Player.onHit(50);
 		Play.Keys("wait 2");
@@ -153,5 +153,11 @@ public class CombatTests {
 		Play.Keys("enter");
 		Assert.Equal("Title", SceneManager.GetActiveScene().name);
 		Assert.True(Game.Instance == null);
+
+		int entered = Play.Count("? TRIGGER enter_Town_Street");
+		Play.Keys("wait 780");
+		Play.Keys("enter");
+		Assert.Contains("room Street, player at (0.00, 0.00)", Play.Until("scene Town, room"));
+		Play.StepUntil(() => Play.Count("? TRIGGER enter_Town_Street") == entered + 1);
 	}
 }

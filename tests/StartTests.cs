@@ -91,7 +91,8 @@ public class StartTests {
 		RoomList.Instance.LoadPortal(shop.Find("Shop"));
 		Play.Keys("wait 2");
 		Assert.Contains("sounds: ShopStep", Play.Keys("left 5"));
-		Assert.Equal(2000, Game.sceneCamera.transform.position.x, 2);
+		Play.Keys("shift+right 60");
+		Assert.Equal(2200 - 128, Game.sceneCamera.transform.position.x, 2);
 	}
 
 	[Fact]

@@ -57,6 +57,24 @@ public class StoryTests {
 	}
 
 	[Fact]
+	public void TheShopTuneEndsWithTheClerksSceneAndTheStreetsMusicComesBack() {
+		EnterShop();
+		for (int n = 0; n < 2; n++) {
+			Play.Until("(Space)");
+			Play.Next();
+		}
+		Play.Until("(Space)");
+		Play.Keys("space");
+		Play.Until("I put it on the counter for you.");
+		Assert.Equal("ShopTune", Game.Instance.m_Music.m_AudioSource.clip.name);
+		Play.Until("(Space)");
+		Play.Next();
+		RoomList.Instance.LoadPortal(GameObject.Find("Rooms").transform.Find("Street/StreetDoor"));
+		Play.Keys("wait 2");
+		Assert.Equal("StreetMusic", Game.Instance.m_Music.m_AudioSource.clip.name);
+	}
+
+	[Fact]
 	public void NextNamedTitlesTheStepAndTriggersGoToTheCurrentQuestFirst() {
 		EnterShop();
 		Dialogue main = Game.cutscene.m_Quests[0];
