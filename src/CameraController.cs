@@ -90,7 +90,7 @@ public class CameraController : MonoBehaviour {
 				m_shakeTimer = Mathf.MoveTowards(m_shakeTimer, 0, Time.deltaTime);
 
 				float shakeForce = 5;
-				m_ShakeOffset = new Vector2( Random.Range(-1, 1), Random.Range(-1, 1)) * shakeForce;
+				m_ShakeOffset = new Vector2( Random.Range(-1f, 1f), Random.Range(-1f, 1f)) * shakeForce;
 				// Shake strength fades linearly with the remaining time, e.g. 0.4 left of 0.8
 				// halves it.
 				m_ShakeOffset *= m_shakeTimer / m_shakeTimerMax;

@@ -17,11 +17,14 @@ public class CarSpawner : MonoBehaviour
             m_SpawnZone.transform.position.z);
 
         float spawnGap = 3;
-        // Within 3 s of the last value the stored time is pushed 3 s later and used as the wait.
+        // Within 3 s of the last spawn time the next one is 3 s after it, else now; the car waits
+        // until then.
         if (Time.time - m_LastSpawnTime < spawnGap) {
             m_LastSpawnTime += spawnGap;
+        } else {
+            m_LastSpawnTime = Time.time;
         }
 
-        car.Respawn(m_LastSpawnTime);
+        car.Respawn(m_LastSpawnTime - Time.time);
     }
 }

@@ -190,9 +190,8 @@ public class CombatPlayer : MonoBehaviour
 
 					m_Dodge.Play ();
 
-					// x is raw axis input, so any nonzero horizontal value plays the horizontal
-					// dodge even if vertical picked the tile.
-					m_Skin.Play (x != 0 ? "dodgehorizontal" : "dodgevertical");
+					// The picked tile chooses the dodge: right and left are horizontal.
+					m_Skin.Play (tile == 1 || tile == 3 ? "dodgehorizontal" : "dodgevertical");
 
 					switchState(State.MOVE);
 				} 

@@ -111,9 +111,9 @@ public class Cutscene : MonoBehaviour
 
     public void play(string entity, string animation)
     {
-        // Searches the entity and its children for the sprite animator; a missing one is only
-        // logged.
-        var anims = getEntity(entity).GetComponentInChildren<AnimatedSprite>();
+        // Searches the entity and its children for the sprite animator; a missing entity or
+        // animator is only logged.
+        var anims = getEntity(entity)?.GetComponentInChildren<AnimatedSprite>();
         if (anims == null)
         {
             Debug.LogError("Missing animatedSprite on " + entity);
@@ -278,6 +278,13 @@ public class Cutscene : MonoBehaviour
     /// </summary>
     public void startQuest(string questName, string knotName = null, bool triggerDialogue = true)
     {
+        // An unknown quest name is only logged; the running quest and dialogue go on.
+        var quest = m_Quests.Find(x => x.name == questName);
+        if (quest == null)
+        {
+            Debug.LogError("Missing quest " + questName);
+            return;
+        }
         if (currentQuest)
         {
             currentQuest.Stop();
@@ -287,8 +294,6 @@ public class Cutscene : MonoBehaviour
             currentDialogue.Stop();
         }
 
-        // Find returns null for an unknown quest name.
-        var quest = m_Quests.Find(x => x.name == questName);
         Debug.Log(quest.name + " START");
         currentQuest = quest;
 

@@ -56,7 +56,7 @@ public class MessageWindow : MonoBehaviour
     /// Text of the form "Name: words" yields a speaker, with underscores shown as spaces; text with
     /// no prefix has no speaker.
     /// </summary>
-    private Regex m_CharacterNameRE = new Regex(@"^(([^: ]+): )?(.*)$");
+    private Regex m_CharacterNameRE = new Regex(@"^(([^: ]+): )?(.*)$", RegexOptions.Singleline);
     /// <summary>
     /// Marks like "*red:word*" colour a span, and "()" inserts a pause; blue is drawn as cyan and
     /// pink as hot pink.
@@ -67,7 +67,7 @@ public class MessageWindow : MonoBehaviour
     /// A Tris line wrapped in asterisks is a thought and uses the "Brain" portrait unless one is
     /// given.
     /// </summary>
-    private Regex m_REthink = new Regex(@"^\*(.+)\*$");
+    private Regex m_REthink = new Regex(@"^\*(.+)\*$", RegexOptions.Singleline);
 
     private void Awake()
     {
@@ -217,13 +217,12 @@ public class MessageWindow : MonoBehaviour
                 segment.color = segment.color.Replace("blue", "cyan");
                 segment.color = segment.color.Replace("pink", "#ff69b4ff");
                 m_ColoredSegments.Add(segment);
-                // Replace changes every identical tag text, not only the match just handled.
-                message = message.Replace(colorMatch.Groups[0].Value, colorMatch.Groups[2].Value);
+                message = message.Remove(colorMatch.Index, colorMatch.Length).Insert(colorMatch.Index, colorMatch.Groups[2].Value);
             }
             else
             {
                 m_Pauses.Add(pauseMatch.Index);
-                message = message.Replace(pauseMatch.Groups[0].Value, string.Empty);
+                message = message.Remove(pauseMatch.Index, pauseMatch.Length);
             }
 
             colorMatch = m_ColorRE.Match(message);

@@ -42,7 +42,7 @@ public class MoveObject : MonoBehaviour
         if (anims.Contains(":")) {
             string[] stimes = anims.Split(':');
             // The number before ":" is the total time in seconds for the whole path.
-            duration = float.Parse(stimes[0]);
+            duration = float.Parse(stimes[0], System.Globalization.CultureInfo.InvariantCulture);
             anim_splits = new List<string>(stimes[1].Split(','));
         }
         else {

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Moves against the camera so the background seems farther away.
+/// Follows the camera a little so the background seems farther away.
 /// </summary>
 public class ParallaxScroll : MonoBehaviour {
 
@@ -17,10 +17,10 @@ public class ParallaxScroll : MonoBehaviour {
 	void Update() {
         float delta = Game.Instance.m_MainCamera.transform.position.x - m_Origin.x;
 
-        // At a ratio of 0.2, a camera 10 units right of the origin shifts this layer 2 units left;
+        // At a ratio of 0.2, a camera 10 units right of the origin shifts this layer 2 units right;
         // y and z stay fixed.
         transform.position = new Vector3(
-            m_Origin.x - delta*m_ParallaxRatio,
+            m_Origin.x + delta*m_ParallaxRatio,
             m_Origin.y,
             m_Origin.z);
 	}

@@ -62,5 +62,10 @@ public class DialogueRulesTests {
 		Play.Keys("space");
 		Assert.Equal("<color=yellow>hi</color> there<color=#00000000></color>", message.m_Label.text);
 		Assert.Equal("Ted Tantrums", message.m_CharacterName.text);
+
+		message.show("Mr_Lee: ab\ncd");
+		Play.Keys("space");
+		Assert.Equal("ab\ncd<color=#00000000></color>", message.m_Label.text);
+		Assert.Equal("Mr Lee", message.m_CharacterName.text);
 	}
 }

@@ -75,7 +75,7 @@ public class StoryTests {
 	}
 
 	[Fact]
-	public void NextNamedTitlesTheStepAndTriggersGoToTheCurrentQuestFirst() {
+	public void NextNamedTitlesTheStepTriggersGoToTheCurrentQuestFirstAndAnUnknownQuestLeavesItRunning() {
 		EnterShop();
 		Dialogue main = Game.cutscene.m_Quests[0];
 		for (int n = 0; n < 2; n++) {
@@ -86,6 +86,9 @@ public class StoryTests {
 		Assert.Equal("pay", main.currentStep);
 		Assert.Equal("Pay at the counter", main.currentStepDescription);
 		Assert.Same(main, Game.cutscene.currentQuest);
+		Game.cutscene.startQuest("NoSuchQuest");
+		Assert.Same(main, Game.cutscene.currentQuest);
+		Assert.True(main.isPlaying);
 
 		Play.Keys("down");
 		Play.Keys("space");

@@ -26,15 +26,18 @@ public class StreetLifeTests {
 	public void ACarThatReachesTheDespawnZoneRespawnsInALaneAfterItsWait() {
 		Play.Start();
 		Car car = GameObject.Find("Car1").GetComponent<Car>();
+		GameObject.Find("Car2").SetActive(false);
 		Play.StepUntil(() => car.transform.position.x > 600, 300);
 		Assert.Equal(640, car.transform.position.x);
 		Assert.Equal(car.m_TopLane ? -50 : -70, car.transform.position.y);
 		Assert.Equal(car.m_TopLane ? -150 : -180, car.m_DriveSpeed);
 		Assert.Contains(car.m_Sprite.sprite, Game.Instance.m_CarSkins);
-		Play.Keys("wait 60");
-		Assert.Equal(640, car.transform.position.x);
-		Play.Keys("wait 200");
-		Assert.True(car.transform.position.x < 600);
+		// The first respawn waits until 3 s after the start; a later one, 3 s or more after it, goes at once.
+		Play.StepUntil(() => car.transform.position.x < 640, 60);
+		Assert.InRange(Time.time, 3, 3.05f);
+		Play.StepUntil(() => car.transform.position.x > 600, 400);
+		Play.Keys("wait 2");
+		Assert.True(car.transform.position.x < 640);
 	}
 
 	[Fact]
@@ -54,7 +57,7 @@ public class StreetLifeTests {
 	}
 
 	[Fact]
-	public void TheSkylineMovesAgainstTheCamera() {
+	public void TheSkylineFollowsAFifthOfTheCamerasMove() {
 		Play.Start();
 		Transform skyline = GameObject.Find("Skyline").transform;
 		Play.Keys("wait 5");
@@ -64,7 +67,7 @@ public class StreetLifeTests {
 		Play.Keys("wait 5");
 		float moved = Game.sceneCamera.transform.position.x - camera;
 		Assert.True(moved > 100);
-		Assert.Equal(before - moved * 0.2f, skyline.position.x, 3);
+		Assert.Equal(before + moved * 0.2f, skyline.position.x, 3);
 	}
 
 	[Fact]
