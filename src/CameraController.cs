@@ -80,7 +80,6 @@ public class CameraController : MonoBehaviour {
 	void LateUpdate() {
 		if (m_Followed != null) {
 			float speed = m_FollowSpeed * 80f;
-			Vector2 position = m_Followed.transform.position;		
 			m_TargetPosition = applyLimits(m_Followed.transform.position);
 			// The step scales with frame time, so speed is per second: follow speed 1 moves 80
 			// units per second.

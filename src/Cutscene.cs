@@ -198,8 +198,7 @@ public class Cutscene : MonoBehaviour
         }
         else
         {
-            var temp = getEntity(musicName);
-            var source = temp.GetComponent<AudioSource>();
+            var source = getEntity(musicName).GetComponent<AudioSource>();
             currentMusic = source.clip;
             currentMusicPitch = source.pitch;
         }
@@ -207,9 +206,7 @@ public class Cutscene : MonoBehaviour
 
     public void sound(string soundName)
     {
-        var temp = getEntity(soundName);
-        var source = temp.GetComponent<AudioSource>();
-        source.Play();
+        getEntity(soundName).GetComponent<AudioSource>().Play();
     }
 
     /// <summary>

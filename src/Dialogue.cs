@@ -142,8 +142,6 @@ public class Dialogue : MonoBehaviour {
 			m_Story.ChoosePathString (knot);	
 		}
 
-		List<string> tags = m_Story.TagsForContentAtPath (knot);
-
 		m_TopText = false;
 
 		m_CurrentKnot = knot;

@@ -35,8 +35,6 @@ public class Loading : MonoBehaviour
     }
 
     public static void LoadLocal(Transform portal, IQuestAction afterLoad = null) {
-        Transform t = portal.transform.parent;
-
         s_ActionAfterLoad = afterLoad;
         s_PendingPortal = portal;
         Game.Instance.m_Effects.FadeToBlack(OnFadeFinishedLocal);

@@ -353,7 +353,6 @@ public class MessageWindow : MonoBehaviour
         bool debugFastForward = Game.debugMode && Input.GetKey(KeyCode.LeftAlt);
 
         bool confirmed = Input.GetKeyDown(KeyCode.Space) || debugFastForward;
-        bool isClosingPrompt = true;
         // The first confirm on a fully shown message starts a two-frame close; a confirm during
         // reveal shows the rest instead.
         if (shownFullText() && confirmed && isVisible)
@@ -361,7 +360,7 @@ public class MessageWindow : MonoBehaviour
             m_CloseTimer = 2;
         }
 
-        if (isClosingPrompt && !shownFullText() && confirmed && isVisible)
+        if (!shownFullText() && confirmed && isVisible)
         {
             showFullText();
         }

@@ -140,8 +140,7 @@ public class Player : MonoBehaviour
         // The whole step is rejected if blocked; there is no sliding along walls.
         bool walkable = testWalkable(move.x * velocity * Time.deltaTime, move.y * velocity * Time.deltaTime);
         if (walkable) {
-            Vector3 target = transform.position + new Vector3(move.x * velocity * Time.deltaTime, move.y * velocity * Time.deltaTime, 0);
-            transform.position = target;
+            transform.position += new Vector3(move.x * velocity * Time.deltaTime, move.y * velocity * Time.deltaTime, 0);
         }
 
         string animationName = "idle";

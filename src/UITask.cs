@@ -100,7 +100,6 @@ public class UITask : MonoBehaviour
 	string getMessageRichText(string message, int length) {
 		// The hidden remainder is drawn in fully transparent color so the visible prefix keeps the
 		// layout of the full text and words don't jump between lines.
-		string modifiedString = string.Format("{0}<color=#00000000>{1}</color>", message.Substring(0, length), message.Substring(length));
-		return modifiedString;
+		return string.Format("{0}<color=#00000000>{1}</color>", message.Substring(0, length), message.Substring(length));
 	}
 }
