@@ -148,7 +148,7 @@ public class Combat : MonoBehaviour {
 	}
 
 	public void showHit(Vector2 position) {
-		GameObject hit = (GameObject.Instantiate(m_HitTemplate.gameObject) as GameObject);
+		GameObject hit = GameObject.Instantiate(m_HitTemplate.gameObject);
 		hit.gameObject.SetActive(true);
 		hit.transform.SetParent(m_HitTemplate.transform.parent);
 
@@ -233,7 +233,7 @@ public class Combat : MonoBehaviour {
 			effectPrefab = m_Enemy.currentAttackEffectPrefab;
 		}
 
-		GameObject hit = (GameObject.Instantiate(effectPrefab) as GameObject);
+		GameObject hit = GameObject.Instantiate(effectPrefab);
 		hit.gameObject.SetActive(true);
 		hit.transform.SetParent(effectPrefab.transform.parent);
 
@@ -307,7 +307,7 @@ public class Combat : MonoBehaviour {
 	}
 
 	public void spawnProjectile(Vector2 origin, CombatProjectile template) {
-		GameObject goObj = (GameObject.Instantiate(template.gameObject) as GameObject);
+		GameObject goObj = GameObject.Instantiate(template.gameObject);
 		goObj.gameObject.SetActive(true);
 		goObj.transform.position = origin;
 		goObj.GetComponent<UpdateDepth>().updateDepth();

@@ -240,7 +240,7 @@ public class Player : MonoBehaviour
         // circle around the player.
         Interactible target = findNearestInteractible((Vector2)transform.position + new Vector2(m_Direction * radius, 0), m_Trigger.size.x);
         if (target == null) {
-            target = findNearestInteractible((Vector2)transform.position, radius);
+            target = findNearestInteractible(transform.position, radius);
         }
         Debug.Log("interactible " + target);
         m_Trigger.enabled = true;
