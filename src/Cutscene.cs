@@ -170,8 +170,8 @@ public class Cutscene : MonoBehaviour
         else
         {
             // Each walk adds a new MoveObject component to the entity.
-            var wob = entity.AddComponent<MoveObject>();
-            wob.walk(targets, anims);
+            var moveObject = entity.AddComponent<MoveObject>();
+            moveObject.walk(targets, anims);
         }
     }
 

@@ -82,7 +82,7 @@ public class MoveObject : MonoBehaviour
         if (m_TargetIndex < m_Targets.Length) {
             Vector3 targetPos = m_Targets[m_TargetIndex].transform.position;
 
-            bool targetLeft = targetPos.x > transform.position.x;
+            bool targetRight = targetPos.x > transform.position.x;
             transform.position = Vector3.MoveTowards(transform.position, targetPos, Time.deltaTime * m_Speed);
             if (m_UpdateDepth != null) {
                 m_UpdateDepth.updateDepth();
@@ -112,11 +112,11 @@ public class MoveObject : MonoBehaviour
             }
             else if (m_HandleFacing) {
                 bool isFacingRight = transform.localScale.x > 0;
-                if (isFacingRight != targetLeft) {
-                    Vector3 m_scale = transform.localScale;
+                if (isFacingRight != targetRight) {
+                    Vector3 scale = transform.localScale;
                     // Positive x scale faces right; the size is kept and only the sign changes.
-                    m_scale.x = Mathf.Abs(m_scale.x) * (targetLeft ? 1 : -1);
-                    transform.localScale = m_scale;
+                    scale.x = Mathf.Abs(scale.x) * (targetRight ? 1 : -1);
+                    transform.localScale = scale;
                 }
             }
         }

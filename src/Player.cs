@@ -286,10 +286,10 @@ public class Player : MonoBehaviour
     /// afterwards.
     /// </summary>
     bool testWalkable(float dx, float dy) {
-        bool check = Physics2D.queriesHitTriggers;
+        bool hitTriggers = Physics2D.queriesHitTriggers;
         Physics2D.queriesHitTriggers = false;
         Collider2D collision = Physics2D.OverlapBox((Vector2)transform.position + new Vector2(dx, dy), m_Trigger.size, 0f);
-        Physics2D.queriesHitTriggers = check;
+        Physics2D.queriesHitTriggers = hitTriggers;
         return collision == null;
     }
     AnimatedSprite m_Animation;

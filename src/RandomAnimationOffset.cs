@@ -8,8 +8,8 @@ public class RandomAnimationOffset : MonoBehaviour
     {
         m_Animator = GetComponent<Animator>();
         if (m_Animator != null) {
-            float randomIndex = Random.Range(0, 1f);
-            m_Animator.Play(0, -1, randomIndex);
+            float normalizedTime = Random.Range(0, 1f);
+            m_Animator.Play(0, -1, normalizedTime);
         }
     }
 }
